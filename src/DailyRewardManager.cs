@@ -16,6 +16,9 @@ public class DailyRewardManager : MonoBehaviour {
 	public delegate void RewardStartDelegate(System.EventArgs e);
 	public event RewardStartDelegate onRewardStart;
 	
+	public delegate void RewardCalculatedDelegate(int reward);
+	public event RewardCalculatedDelegate onRewardCalculated;
+	
 	public int _maxNumber = 9;
 	
 	public float _turningTime = 0.01f;
@@ -205,6 +208,10 @@ public class DailyRewardManager : MonoBehaviour {
 					_coinManager.AddCoin(_reward);
 				}
 				CoinMeter.AddCoin(_reward, 1f);
+				if(onRewardCalculated != null)
+				{
+					onRewardCalculated(_reward);
+				}
 				Invoke("HideDailyReward", _timeToHide);
 			}
 		}

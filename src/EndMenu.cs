@@ -198,6 +198,14 @@ public class EndMenu : MonoBehaviour {
 		
 	}
 
+	void CheckReward()
+	{
+		if(_adReward != null)
+		{
+			_adReward.CheckReward();
+		}
+	}
+
 	IEnumerator LoadLevel() {
 		Singleton<ScreenManager>.Instance.Switching(ScreenManager.Menus.MainMenu);
 

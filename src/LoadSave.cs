@@ -22,6 +22,7 @@ public class LoadSave
     public LoadSave(CoinManager coinManager)
     {
         _coinManager = coinManager;
+        _sparrow = Sparrow.GetInstance();
 
         Debug.Log("_CoinManager: " + _coinManager);
         _instance = this;

@@ -226,6 +226,7 @@ public class NewMainMenu : MonoBehaviour
             }
             if(_restoreButton.collider.Raycast(r, out _hit, dist) && Sparrow.GetInstance() != null)
             {
+                Sparrow.GetInstance().RestoreTransactions();
             }
             if(_backButton.collider.Raycast(r, out _hit, dist))
             {
