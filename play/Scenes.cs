@@ -241,8 +241,105 @@ public static class Scenes
 		sound._sounds.Add(turbo);
 	}
 
+	// A level: the track (chunks with their triggers) and the car, the HUD, the pause menu, the end
+	// screen with its end menu, and the scoring.
 	static void Level()
 	{
+		Camera("Menu Camera", null, 0f, 0f, 1 << 0, 0f);
+		new GameObject("HighScore").AddComponent<GPGSInterface>();
+		Common();
+		ScreenManager screens = Singleton<ScreenManager>.Instance;
+		new GameObject("LevelManager").AddComponent<LevelManager>();
+
+		GameObject car = Button("stunt_car_loose", null, 0f, -50f, 2f, 1f);
+		CarMotor motor = car.AddComponent<CarMotor>();
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject chunk = Place(new GameObject("Chunk" + (i + 1)), null, 20f * i + 10f, -50f);
+			chunk.AddComponent<Chunk>();
+			GameObject trigger = Place(new GameObject("Trigger"), chunk, 0f, 0f);
+			BoxCollider box = trigger.AddComponent<BoxCollider>();
+			box.size = new Vector3(20f, 10f, 10f);
+			box.isTrigger = true;
+			trigger.AddComponent<CheckForColliding>();
+		}
+
+		GameObject hud = new GameObject("HUD");
+		screens._hud = hud;
+		HUD driving = hud.AddComponent<HUD>();
+		driving.useEffect = true;
+		driving.pauzeButton = Button("PauzeButton", hud, 0f, 0f, 0.8f, 0.8f);
+		driving.pauzeButton.AddComponent<Placement>().viewPos = new Vector3(0.95f, 0.92f, 10f);
+		driving.pedal = Button("Pedal", hud, 6f, -3.8f, 2f, 2f);
+		driving.turboPedal = Button("TurboPedal", hud, -6f, -3.8f, 2f, 2f);
+		TextMesh score = Text("Score", hud, -5f, 4.3f, "000");
+		TextMesh best = Text("HighScoreText", hud, 0f, 4.3f, "");
+		TextMesh multiplier = Text("Multiplier", hud, 5f, 4.3f, "00");
+		GameObject meter = Sprite("TurboMeter", hud, -3f, -4.3f, 3f, 0.4f);
+		TurboMeter turbo = meter.AddComponent<TurboMeter>();
+		turbo.turboText = Text("TurboText", meter, 0f, 0.5f, "TURBO").gameObject;
+		RotatableGuiItem needle = hud.AddComponent<RotatableGuiItem>();
+		needle.texture = new Texture2D(128, 128);
+		needle.texture.name = "SpeedNeedle";
+		needle.angle = -45f;
+		screens._message = Text("Message", hud, 0f, 2f, "");
+		screens._message.gameObject.SetActive(false);
+
+		GameObject pause = new GameObject("PauzeMenu");
+		screens._menu = pause;
+		PauzeMenu pauze = pause.AddComponent<PauzeMenu>();
+		pauze.useEffect = true;
+		pauze.resumeButton = Button("ResumeButton", pause, 0f, 1.5f, 3f, 1f);
+		pauze.restartButton = Button("RestartButton", pause, 0f, 0f, 3f, 1f);
+		pauze.mainMenuButton = Button("MainMenuButton", pause, 0f, -1.5f, 3f, 1f);
+		pause.SetActive(false);
+
+		GameObject end = new GameObject("EndScreen");
+		screens._endScreen = end;
+		EndMenu endMenu = Place(new GameObject("EndMenu"), end, 0f, 0f).AddComponent<EndMenu>();
+		endMenu.useEffect = true;
+		endMenu.highScoreButton = Button("EndHighScoreButton", endMenu.gameObject, -4f, -3.5f, 1.5f, 1f);
+		endMenu.moreGamesButton = Button("EndMoreGamesButton", endMenu.gameObject, -2f, -3.5f, 1.5f, 1f);
+		endMenu.moreCoinsButton = Button("EndMoreCoinsButton", endMenu.gameObject, 0f, -3.5f, 1.5f, 1f);
+		endMenu.restartButton = Button("EndRestartButton", endMenu.gameObject, 2f, -3.5f, 1.5f, 1f);
+		endMenu.mainMenuButton = Button("EndMainMenuButton", endMenu.gameObject, 4f, -3.5f, 1.5f, 1f);
+		GameObject coin = Sprite("EndCoin", end, 0f, 0f, 0.5f, 0.5f);
+		ParticleAlongPath effect = end.AddComponent<ParticleAlongPath>();
+		effect._particle = coin;
+		effect._path.Add(Place(new GameObject("PathStart"), end, -3f, 2f).transform);
+		effect._path.Add(Place(new GameObject("PathEnd"), end, 0.4f, -1.5f).transform);
+		coin.SetActive(false);
+
+		GameObject unlocked = new GameObject("UnlockLevelScreen");
+		screens._unlockLevelScreen = unlocked;
+		Text("UnlockText", unlocked, 0f, 0f, "New level pack unlocked!");
+		unlocked.SetActive(false);
+
+		ScoreManager scoring = new GameObject("ScoreManager").AddComponent<ScoreManager>();
+		scoring.screenManager = screens;
+		scoring.carMotor = motor;
+		scoring.turboMeter = turbo;
+		scoring.endMenu = endMenu;
+		scoring.highScore = GameObject.Find("HighScore");
+		scoring.scoreTextMesh = score;
+		scoring.highScoreTextMesh = best;
+		scoring.multiplierTextMesh = multiplier;
+		scoring.endScoreTextMesh = Text("EndScore", end, 2f, 2.5f, "");
+		scoring.endInAirTextMesh = Text("EndInAir", end, 2f, 1.5f, "");
+		scoring.endDistTraveledTextMesh = Text("EndDistance", end, 2f, 0.5f, "");
+		scoring.endMultiplierTextMesh = Text("EndMultiplier", end, 2f, -0.5f, "");
+		scoring.endTotalScoreTextMesh = Text("EndTotal", end, 2f, -1.5f, "");
+		scoring.scoreForInAir = 50;
+		scoring.scoreForPerfect = 100;
+		scoring.scoreForStunt = 200;
+		scoring.scoreForDistance = 2;
+		scoring.scoreForInAirDist = 1;
+		scoring.addTurboAmount = 10;
+		GameObject particle = Sprite("CoinParticle", null, 0f, 0f, 0.5f, 0.5f);
+		particle.AddComponent<AutoDestructTime>().time = 1f;
+		Engine.MakePrefab(particle);
+		scoring.coinCollectParticle = particle;
+		end.SetActive(false);
 	}
 
 	static GameObject Place(GameObject go, GameObject parent, float x, float y)
