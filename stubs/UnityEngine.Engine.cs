@@ -132,9 +132,14 @@ namespace UnityEngine
 		// Build order: index = position in the list.
 		public static void AddScene(string name, System.Action build) { _scenes.Add(new KeyValuePair<string, System.Action>(name, build)); }
 
-		// Drops every object, scene and pending call: a test's fresh start.
+		// Destroys every object (OnDestroy, as at the end of a run) and drops the scenes and pending
+		// calls: a test's fresh start.
 		public static void Reset()
 		{
+			foreach (Behaviour b in Behaviours())
+			{
+				if (b._awoken) Messages.Call(b, "OnDestroy", null, false);
+			}
 			foreach (GameObject go in _objects) Mark(go);
 			_scenes.Clear();
 			_objects.Clear();
