@@ -199,8 +199,8 @@ public class DailyRewardManager : MonoBehaviour {
 			
 			StartCoroutine("DeactivatingNumbers");
 			
-			// Coins are credited and the hide is scheduled only for a draw strictly between the
-			// bounds. A draw equal to _rewardMin shows digits but adds nothing.
+			// Coins are credited only for a draw strictly between the bounds. A draw equal to
+			// _rewardMin shows digits but adds nothing; the hide is scheduled either way.
 			if(_reward < _rewardMax && _reward > _rewardMin)
 			{
 				if(_coinManager != null)
@@ -212,8 +212,8 @@ public class DailyRewardManager : MonoBehaviour {
 				{
 					onRewardCalculated(_reward);
 				}
-				Invoke("HideDailyReward", _timeToHide);
 			}
+			Invoke("HideDailyReward", _timeToHide);
 		}
 	}
 	
