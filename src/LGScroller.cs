@@ -148,7 +148,7 @@ public class LGScroller : MonoBehaviour
                         _slowSpeedDirectionY = _slowSpeedY > 0f ? 1 : -1;
                         _slowXDone = false;
                         _slowYDone = false;
-                        _state = enSTATES.UP;
+                        _state = enSTATES.SLOW_DOWN;
                     }
                     _up = false;
                     _leave = false;
@@ -203,7 +203,7 @@ public class LGScroller : MonoBehaviour
                         _slowSpeedDirectionY = _slowSpeedY > 0f ? 1 : -1;
                         _slowXDone = false;
                         _slowYDone = false;
-                        _state = enSTATES.UP;
+                        _state = enSTATES.SLOW_DOWN;
                     }
                     _up = false;
                     _leave = false;
@@ -448,7 +448,7 @@ public class LGScroller : MonoBehaviour
         {
             if( _slowSpeedX < 0f )
             {
-                _slowSpeedX += _slowDrag * Time.deltaTime;
+                _slowSpeedX = Mathf.Min( 0f, _slowSpeedX + _slowDrag * Time.deltaTime );
             }
             else
             {
@@ -459,7 +459,7 @@ public class LGScroller : MonoBehaviour
         {
             if( _slowSpeedX > 0f )
             {
-                _slowSpeedX -= _slowDrag * Time.deltaTime;
+                _slowSpeedX = Mathf.Max( 0f, _slowSpeedX - _slowDrag * Time.deltaTime );
             }
             else
             {
@@ -471,7 +471,7 @@ public class LGScroller : MonoBehaviour
         {
             if( _slowSpeedY < 0f )
             {
-                _slowSpeedY += _slowDrag * Time.deltaTime;
+                _slowSpeedY = Mathf.Min( 0f, _slowSpeedY + _slowDrag * Time.deltaTime );
             }
             else
             {
@@ -482,7 +482,7 @@ public class LGScroller : MonoBehaviour
         {
             if( _slowSpeedY > 0f )
             {
-                _slowSpeedY -= _slowDrag * Time.deltaTime;
+                _slowSpeedY = Mathf.Max( 0f, _slowSpeedY - _slowDrag * Time.deltaTime );
             }
             else
             {
