@@ -137,6 +137,8 @@ public class LGGrindingManager : MonoBehaviour {
 					_currentLevel._savedAmount = 0;
 					_currentLevel._tempSavedAmount = 0;
 					_currentLevel.UnlockLevel();
+					// The steps still to come go to the next level: count them in its saved amount too.
+					_currentLevel._savedAmount += amountToAdd;
 				}
 				
 				

@@ -119,6 +119,7 @@ public class StoreTests : Game
 	public void LevelEndShowsAnAdAndTheEndMenuShowsTheBestScore()
 	{
 		ScoreManager.Reset();
+		ScoreManager.perfectOnce = false;
 		CxApi.firstSession = false;
 		CxApi.Play.SignIn();
 		CxApi.Play.PostScore("LEADERBOARD_ID_PLACEHOLDER", 500, true);
