@@ -317,8 +317,8 @@ namespace UnityEngine
 			return cams;
 		}
 
-		// What is shown: each active object with an enabled renderer (with its text), the GUI texts
-		// and the GUI draws.
+		// What is shown: each active object with an enabled renderer (with its text and where it
+		// is), the GUI texts and the GUI draws.
 		public static List<string> Shown()
 		{
 			List<string> lines = new List<string>();
@@ -339,7 +339,7 @@ namespace UnityEngine
 				{
 					line = go.name + " \"" + g.text + "\"";
 				}
-				if (line != null) lines.Add(line);
+				if (line != null) lines.Add(line + " at " + go.transform.position);
 			}
 			lines.AddRange(GUI._draws);
 			return lines;

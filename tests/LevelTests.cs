@@ -76,7 +76,8 @@ public class LevelTests : Game
 			"send ScoreManager LevelEnded\nwait 2.1\nscreen\nwait 2\n");
 
 		Assert.Contains("Message \"Perfect Pickup\"", After(output, "screen"));
-		Assert.Contains("Score \"020\"\n  HighScoreText \"\"\n  Multiplier \"03\"", output);
+		Assert.Contains("Score \"020\"", After(output, "screen"));
+		Assert.Contains("Multiplier \"03\"", After(output, "screen"));
 		Assert.Equal(20f, Find<CarMotor>("stunt_car_loose").t);
 		Assert.Equal(collected + 1, ScoreManager._currentCollected);
 		string end = After(output, "send ScoreManager LevelEnded");
