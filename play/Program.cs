@@ -38,7 +38,14 @@ public static class Program
 			if (line.Length == 0 || line.StartsWith("#")) continue;
 			Console.WriteLine("> " + line);
 			if (line == "quit") break;
-			Execute(line);
+			try
+			{
+				Execute(line);
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("bad command: " + (e.InnerException ?? e).Message);
+			}
 		}
 		Engine.Quit();
 	}
