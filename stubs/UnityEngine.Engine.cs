@@ -20,7 +20,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -38,20 +37,15 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 		public static float time { get; internal set; }
 		public static float timeSinceLevelLoad { get; internal set; }
-		public static float realtimeSinceStartup { get; internal set; }
-		public static int frameCount { get; internal set; }
 	}
 
 	public static class Application
 	{
 		public static int loadedLevel { get; internal set; }
 		public static string loadedLevelName { get; internal set; }
-		public static bool isPlaying { get { return true; } }
 
 		public static void LoadLevel(string name) { Engine.RequestLoad(Engine.IndexOf(name)); }
-		public static void LoadLevel(int index) { Engine.RequestLoad(index); }
 		public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestLoad(Engine.IndexOf(name)); }
-		public static AsyncOperation LoadLevelAsync(int index) { return Engine.RequestLoad(index); }
 
 		// Like Unity, the frame ends first; the host then stops.
 		public static void Quit()
@@ -67,7 +61,7 @@ namespace UnityEngine
 		public static int height = 640;
 	}
 
-	public enum KeyCode { None, Escape, Space, Return }
+	public enum KeyCode { None, Escape }
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
@@ -81,7 +75,7 @@ namespace UnityEngine
 	// The device's state in this frame. The host feeds it through Engine between frames.
 	public static class Input
 	{
-		internal static bool _buttonDown, _buttonUp, _button;
+		internal static bool _buttonDown, _buttonUp;
 		internal static List<Touch> _touches = new List<Touch>();
 		internal static HashSet<KeyCode> _keys = new HashSet<KeyCode>();
 
@@ -89,7 +83,6 @@ namespace UnityEngine
 
 		public static bool GetMouseButtonDown(int button) { return button == 0 && _buttonDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && _buttonUp; }
-		public static bool GetMouseButton(int button) { return button == 0 && _button; }
 		public static bool GetKey(KeyCode key) { return _keys.Contains(key); }
 
 		public static int touchCount { get { return _touches.Count; } }
@@ -98,15 +91,9 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static int errorCount { get; private set; }
-
 		public static void Log(object message) { System.Console.WriteLine(message); }
 		public static void LogWarning(object message) { System.Console.WriteLine("WARNING: " + message); }
-		public static void LogError(object message)
-		{
-			errorCount++;
-			System.Console.WriteLine("ERROR: " + message);
-		}
+		public static void LogError(object message) { System.Console.WriteLine("ERROR: " + message); }
 	}
 
 	// The host's side of the engine: registers the scenes, runs frames, plays the device.
@@ -154,13 +141,12 @@ namespace UnityEngine
 			Time.timeScale = 1f;
 			Time.time = 0f;
 			Time.timeSinceLevelLoad = 0f;
-			Time.frameCount = 0;
 			Application.loadedLevel = -1;
 			Application.loadedLevelName = string.Empty;
 			AudioListener.volume = 1f;
 			Input._keys.Clear();
 			Input._touches.Clear();
-			Input._button = Input._buttonDown = Input._buttonUp = false;
+			Input._buttonDown = Input._buttonUp = false;
 			_pendingDown = _pendingUp = false;
 			_fingers.Clear();
 			GUI._draws.Clear();
@@ -183,10 +169,8 @@ namespace UnityEngine
 		// destroyed objects go and a requested scene loads.
 		public static void Frame()
 		{
-			Time.frameCount++;
 			Time.time += Time.deltaTime;
 			Time.timeSinceLevelLoad += Time.deltaTime;
-			Time.realtimeSinceStartup += frameStep;
 			ReadDevice();
 
 			foreach (Behaviour b in Behaviours())
@@ -672,8 +656,6 @@ namespace UnityEngine
 		{
 			Input._buttonDown = _pendingDown;
 			Input._buttonUp = _pendingUp;
-			if (_pendingDown) Input._button = true;
-			if (_pendingUp) Input._button = false;
 			_pendingDown = _pendingUp = false;
 			Input._touches.Clear();
 			Input._touches.AddRange(_fingers);

@@ -47,7 +47,6 @@ namespace UnityEngine
 		public const int DefaultRaycastLayers = ~(1 << 2);
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }
 
 		// The nearest enabled collider of an active object on one of the mask's layers.
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
@@ -74,7 +73,6 @@ namespace UnityEngine
 	{
 		Rect _rect = new Rect(0f, 0f, 1f, 1f);
 
-		public bool orthographic = true;
 		public float orthographicSize = 5f;
 		public float nearClipPlane = 0.3f;
 		public int cullingMask = -1;
@@ -295,9 +293,8 @@ namespace UnityEngine
 		float _endTime = -1f;
 
 		public AudioClip clip;
-		public bool loop;
 
-		public bool isPlaying { get { return _endTime >= 0f && (loop || Time.time < _endTime); } }
+		public bool isPlaying { get { return _endTime >= 0f && Time.time < _endTime; } }
 
 		public void Play() { _endTime = Time.time + (clip != null ? clip.length : 0f); }
 		public void Stop() { _endTime = -1f; }
@@ -331,8 +328,7 @@ namespace UnityEngine
 				if (parts.Length < 3) continue;
 				System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
 				if (parts[1] == "int") _values[parts[0]] = int.Parse(parts[2], inv);
-				else if (parts[1] == "float") _values[parts[0]] = float.Parse(parts[2], inv);
-				else _values[parts[0]] = parts[2].Replace("\\n", "\n");
+				else _values[parts[0]] = parts[2];
 			}
 			return _values;
 		}
@@ -341,27 +337,17 @@ namespace UnityEngine
 		public static void DeleteKey(string key) { Values().Remove(key); }
 		public static void DeleteAll() { Values().Clear(); }
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int defaultValue)
+		public static int GetInt(string key)
 		{
 			object v;
-			return Values().TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
+			return Values().TryGetValue(key, out v) && v is int ? (int)v : 0;
 		}
 		public static void SetInt(string key, int value) { Values()[key] = value; }
 
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue)
+		public static string GetString(string key)
 		{
 			object v;
-			return Values().TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-		}
-		public static void SetFloat(string key, float value) { Values()[key] = value; }
-
-		public static string GetString(string key) { return GetString(key, string.Empty); }
-		public static string GetString(string key, string defaultValue)
-		{
-			object v;
-			return Values().TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
+			return Values().TryGetValue(key, out v) && v is string ? (string)v : string.Empty;
 		}
 		public static void SetString(string key, string value) { Values()[key] = value; }
 
@@ -370,9 +356,7 @@ namespace UnityEngine
 			List<string> lines = new List<string>();
 			foreach (KeyValuePair<string, object> pair in Values())
 			{
-				string type = pair.Value is int ? "int" : pair.Value is float ? "float" : "string";
-				string value = pair.Value is float ? ((float)pair.Value).ToString("R", System.Globalization.CultureInfo.InvariantCulture) : pair.Value.ToString().Replace("\n", "\\n");
-				lines.Add(pair.Key + "\t" + type + "\t" + value);
+				lines.Add(pair.Key + "\t" + (pair.Value is int ? "int" : "string") + "\t" + pair.Value);
 			}
 			System.IO.File.WriteAllLines(path, lines);
 		}
