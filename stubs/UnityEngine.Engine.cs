@@ -290,7 +290,7 @@ namespace UnityEngine
 			return new Vector2(point.x, point.y);
 		}
 
-		public static List<Camera> Cameras()
+		static List<Camera> Cameras()
 		{
 			List<Camera> cams = new List<Camera>();
 			foreach (GameObject go in Live())
@@ -401,14 +401,10 @@ namespace UnityEngine
 			for (int i = 0; i < _awakeLater.Count; i++)
 			{
 				Behaviour b = _awakeLater[i];
-				if (b._destroyed || b.gameObject._prefab)
-				{
-					if (b._destroyed || b.gameObject._prefab) { _awakeLater.RemoveAt(i); i--; }
-					continue;
-				}
-				if (!b.gameObject.activeInHierarchy) continue;
+				if (!b._destroyed && !b.gameObject._prefab && !b.gameObject.activeInHierarchy) continue;
 				_awakeLater.RemoveAt(i);
 				i--;
+				if (b._destroyed || b.gameObject._prefab) continue;
 				b._awoken = true;
 				Messages.Call(b, "Awake", null, false);
 			}

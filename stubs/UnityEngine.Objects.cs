@@ -303,7 +303,7 @@ namespace UnityEngine
 
 	// Finds and calls the methods that Unity calls by name: public or private, declared on the
 	// class or a base class.
-	public static class Messages
+	internal static class Messages
 	{
 		static Dictionary<string, MethodInfo> _cache = new Dictionary<string, MethodInfo>();
 		const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
