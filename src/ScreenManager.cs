@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Shows one screen at a time. The pause menu stops the run's time; the HUD and the main menu run
-/// it again. Any screen object may be left unset.
+/// Shows one screen at a time, but for the unlock screen, which shows over the screen that is up.
+/// The pause menu stops the run's time; the HUD and the main menu run it again. Any screen object
+/// may be left unset.
 /// </summary>
 public class ScreenManager : Singleton<ScreenManager>
 {
@@ -26,6 +27,11 @@ public class ScreenManager : Singleton<ScreenManager>
 	public void Switching(Menus menu)
 	{
 		Debug.Log("ScreenManager: switching to " + menu);
+		if (menu == Menus.UnlockLevelScreen)
+		{
+			SetScreen(_unlockLevelScreen, true);
+			return;
+		}
 
 		SetScreen(_mainMenu, menu == Menus.MainMenu);
 		SetScreen(_menu, menu == Menus.Menu);

@@ -36,10 +36,15 @@ public class GrindingTests : Game
 	public void UnlockInALevelShowsTheUnlockScreen()
 	{
 		NoRewardToday();
-		Play(Select + "tap SM_SelectCity(Clone)\nwait 1\nsend CoinManager AddAmount 105\nwait 3");
-		Assert.Equal("StuntmanCity", Application.loadedLevelName);
-		Assert.NotNull(GameObject.Find("UnlockLevelScreen"));
-		Assert.NotNull(GameObject.Find("LevelUnlocked(Clone)"));
+		Config("Beach-Unlock=2");
+		ScoreManager.Reset();
+		string shown = Play(Select + "tap SM_SelectCity(Clone)\nwait 1\nsend ScoreManager AddScore 10\nsend ScoreManager AddScore 20\n"
+			+ "send ScoreManager AddScore 30\nsend ScoreManager LevelEnded\nwait 5\nscreen\ntap EndMainMenuButton\nwait 2");
+		string screen = shown.Split("> screen")[1];
+		Assert.Contains("UnlockText \"New level pack unlocked!\"", screen);
+		Assert.Contains("LevelUnlocked(Clone)", screen);
+		Assert.Contains("EndMenu MainMenuButton Clicked!", shown);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}
 
 	[Theory]
