@@ -72,6 +72,7 @@ public class CoinGridingManager : MonoBehaviour
 			break;
 		}
 		case CoinGridingManager.enSTATES.RECEIVEDCOIN:
+				_state = CoinGridingManager.enSTATES.WAITINGFORINPUT;
 				break;
 			
 		case CoinGridingManager.enSTATES.CHECKFORUNLOCKED:

@@ -51,6 +51,7 @@ public class DailyRewardManager : MonoBehaviour {
 	
 	private float _time;
 	private float _slowTime;
+	private float _startTurningTime;
 	
 	private bool _slowing;
 	
@@ -66,6 +67,7 @@ public class DailyRewardManager : MonoBehaviour {
 	{
 		DontDestroyOnLoad(this);
 		instance = this;
+		_startTurningTime = _turningTime;
 		_coinManager = GameObject.Find("CoinManager").GetComponent<CoinManager>();
 	}
 	
@@ -118,6 +120,8 @@ public class DailyRewardManager : MonoBehaviour {
 		}
 		instance._slowing = false;
 		instance._turning = false;
+		instance._time = 0f;
+		instance._turningTime = instance._startTurningTime;
 
 		if(Application.loadedLevel == 0)
 		{
@@ -199,9 +203,9 @@ public class DailyRewardManager : MonoBehaviour {
 			
 			StartCoroutine("DeactivatingNumbers");
 			
-			// Coins are credited only for a draw strictly between the bounds. A draw equal to
-			// _rewardMin shows digits but adds nothing; the hide is scheduled either way.
-			if(_reward < _rewardMax && _reward > _rewardMin)
+			// Coins are credited for a draw from _rewardMin up to below _rewardMax; the hide is
+			// scheduled either way.
+			if(_reward < _rewardMax && _reward >= _rewardMin)
 			{
 				if(_coinManager != null)
 				{

@@ -59,6 +59,7 @@ public class GPGSInterface : MonoBehaviour {
 	{
 		if (CxApi.Play.IsSignedIn())
 		{
+			showLeaderBoardAfterPost = false;
 			CxApi.Play.ShowLeaderboardUI(_leaderBoardID, true);
 		}else
 		{

@@ -147,7 +147,10 @@ public class LGLevelData {
 		Debug.Log ("I just unlocked this level: " + _levelName);
 		_gm.UnlockedLevel(_id);
 		
-		Sparrow.GetInstance().TrackLevel(_id);
+		if(Sparrow.GetInstance() != null)
+		{
+			Sparrow.GetInstance().TrackLevel(_id);
+		}
 		
 		isUnlocked = true;
 		

@@ -35,7 +35,9 @@ public class MainMenuAd : MonoBehaviour {
 			}
 		}
 		
-		_adReward = GameObject.Find("Sparrow").GetComponent<AdReward>();
+		if(GameObject.Find("Sparrow") != null){
+			_adReward = GameObject.Find("Sparrow").GetComponent<AdReward>();
+		}
 	}
 
 	public void ShowAd(){
@@ -43,7 +45,9 @@ public class MainMenuAd : MonoBehaviour {
 		float delay = 0.2f;
 
 		// Init runs first so _enabled reflects the current unlock state when Reward reads it.
-		_grindingManager.Init();
+		if(_grindingManager != null){
+			_grindingManager.Init();
+		}
 		
 		// Config values override the range, falling back to the current values.
 		_dailyMin = SfLibUserData.GetConfigInt("DailyRewardMin", _dailyMin);
@@ -59,7 +63,8 @@ public class MainMenuAd : MonoBehaviour {
 
 	void Reward(){
 		
-		if(_grindingManager._enabled == true){
+		// Without a grinding manager the configured range is used.
+		if(_grindingManager == null || _grindingManager._enabled == true){
 			_dailyReward.Init(_dailyMin, _dailyMax, true);
 		}else{
 			// With every level unlocked, the reward range is 0 to 0.

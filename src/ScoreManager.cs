@@ -301,9 +301,9 @@ public class ScoreManager : MonoBehaviour
             Sparrow.GetInstance().TrackEvent("game_over", "level", ""+gameManager.currentLevel, "coins", _coins);
         }
 
-        Debug.Log("SCOREMANAGER || _coinManager._enabled: "+_coinManager._enabled);
+        Debug.Log("SCOREMANAGER || _coinManager._enabled: "+(_coinManager != null && _coinManager._enabled));
 
-        if(_coinManager._enabled)
+        if(_coinManager != null && _coinManager._enabled)
         {
             int tempCoins = _coins;
             bool adding = false;

@@ -134,6 +134,9 @@ public class GrindingTests : Game
 		Assert.Equal(-1, grinding.receivedCoins);
 		Assert.Equal(coins, grinding._curCoins);
 		Assert.Equal(level, grinding._level);
+		grinding.receivedCoins = 1;
+		Engine.Run(0.5f);
+		Assert.Equal(coins + 1, grinding._curCoins);
 	}
 
 	// Job 13: the older MainMenu in a scene of its own, as a scene file would hold it.

@@ -176,6 +176,20 @@ public class LevelTests : Game
 	}
 
 	[Fact]
+	public void LevelEndWithoutACoinManagerStillTalliesAndSubmits()
+	{
+		ScoreManager.perfectOnce = false;
+		Play(City + "wait 3\nsend ScoreManager AddScore 10\n");
+		Find<ScoreManager>("ScoreManager")._coinManager = null;
+		ScoreManager.LevelEnded();
+		Engine.Run(4f);
+
+		Assert.Equal("010", Find<TextMesh>("EndTotal").text);
+		Assert.Contains("score 10 to LEADERBOARD_ID_PLACEHOLDER", Output.ToString());
+		Assert.True(EndMenu.CanSubmit);
+	}
+
+	[Fact]
 	public void TurboCapIsCheckedBeforeAdding()
 	{
 		Play(City);

@@ -107,17 +107,40 @@ public class MenuTests : Game
 	}
 
 	[Fact]
-	public void DrawEqualToTheMinimumCreditsNothingAndStillHides()
+	public void DrawEqualToTheMinimumIsCreditedAndHides()
 	{
 		Config("DailyRewardMin=5\nDailyRewardMax=6");
 		string output = Play("wait 7\nscreen\nwait 4");
 
 		Assert.Contains("Number0 [Digit5]", output.Split("> screen")[1]);
-		Assert.DoesNotContain("CoinManager: added", output);
-		Assert.Equal(0, Find<CoinManager>("CoinManager")._curCoins);
-		Assert.Equal(0, Find<LGGrindingManager>("CoinManager").GetLevelByName("Beach")._savedAmount);
+		Assert.Equal(5, Find<CoinManager>("CoinManager")._curCoins);
+		Assert.Equal(5, Find<LGGrindingManager>("CoinManager").GetLevelByName("Beach")._savedAmount);
 		Assert.False(GameObject.Find("Number0"));
 		Assert.True(Find<NewMainMenu>("MainMenu").canPushButton);
+	}
+
+	// The reward started from a menu whose CoinManager holds the wallet alone, as the older
+	// menu's scene does: no grinding manager.
+	[Fact]
+	public void AdStartsTheRewardWithoutAGrindingManager()
+	{
+		Config("DailyRewardMin=100\nDailyRewardMax=200");
+		MainMenuAd ad = null;
+		Engine.AddScene("MainMenu", () =>
+		{
+			new GameObject("CoinManager").AddComponent<CoinManager>();
+			new GameObject("SFMoreCoins").AddComponent<SfAd>();
+			new GameObject("DailyReward").AddComponent<LGDailyReward>();
+			new GameObject("Sparrow").AddComponent<AdReward>();
+			ad = new GameObject("MainMenuAd").AddComponent<MainMenuAd>();
+			ad.transform.parent = new GameObject("Banner").transform;
+		});
+		Engine.Start();
+		Engine.Frame();
+		ad.ShowAd();
+		Engine.Run(7f);
+
+		Assert.InRange(Find<CoinManager>("CoinManager")._curCoins, 100, 199);
 	}
 
 	[Fact]
