@@ -129,7 +129,7 @@ public class HUD : MonoBehaviour
 				{
 					if (t.phase == TouchPhase.Began)
 					{
-						Ray r = menuCamera.ScreenPointToRay((Vector3) t.position);
+						Ray r = menuCamera.ScreenPointToRay(t.position);
 						// A touch beginning anywhere off the turbo pedal cancels turbo.
 						if (turboPedal.collider.Raycast(r, out touchHit, Mathf.Infinity))
 						{

@@ -27,7 +27,7 @@ public class ResizableSprite : MonoBehaviour
 	{
 		// Scale is currentValue/max: 30 of 120 gives 25 percent, y scale 0.25. Overwrites the
 		// authored y scale; max must not be 0.
-		percentage 		= ((float)currentValue/(float)max)*100.0f;
+		percentage 		= (currentValue/max)*100.0f;
 		progress 		= percentage/100.0f;
 		
 		Vector3 newScale 	= transform.localScale;

@@ -24,7 +24,7 @@ public class RotatableGuiItem : MonoBehaviour
 	/// </summary>
 	void UpdateSettings()
 	{
-		pos = new Vector2((float)(Screen.width/2), (float)Screen.height);
+		pos = new Vector2(Screen.width/2, Screen.height);
 		rect = new Rect(pos.x-size.x*0.5f, pos.y-size.y*0.5f, size.x, size.y);
 		pivot = new Vector2(rect.xMin + rect.width*0.5f, rect.yMin + rect.height*0.5f);
 	}
