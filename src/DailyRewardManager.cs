@@ -57,7 +57,7 @@ public class DailyRewardManager : MonoBehaviour {
 	
 	public bool _enabled;
 	
-	private string[] sArr = null;
+	private string[] rewardDigits = null;
 	
 	private int lastKnowDayOfYear;
 	
@@ -88,7 +88,7 @@ public class DailyRewardManager : MonoBehaviour {
 				{
 					// The spin lasts _totalTurnTime seconds of frame time, and the reward is drawn
 					// 0.2 s after it ends.
-					_time += 1 * Time.deltaTime;
+					_time += Time.deltaTime;
 				}else if(_time >= _totalTurnTime){
 
 					_turning = false;
@@ -185,21 +185,21 @@ public class DailyRewardManager : MonoBehaviour {
 	{
 		if(_enabled)
 		{
-			string temp = string.Empty;
+			string rewardText = string.Empty;
 			
 			// The upper bound is exclusive, so the draw runs from _rewardMin to _rewardMax - 1.
 			_reward = Random.Range(_rewardMin,_rewardMax);
-			temp = _reward.ToString();
+			rewardText = _reward.ToString();
 			
 			// Digits are stored least significant first. 47 becomes {"7","4"}, so numbers[0] shows
 			// 7, numbers[1] shows 4 and any further numbers show 0.
-			sArr = new string[temp.Length];
+			rewardDigits = new string[rewardText.Length];
 			
-			for (int i = 0; i < temp.Length; i++)
+			for (int i = 0; i < rewardText.Length; i++)
 			{
-		        sArr[i] = temp.Substring(i,1);
+		        rewardDigits[i] = rewardText.Substring(i,1);
 			}
-			System.Array.Reverse(sArr);
+			System.Array.Reverse(rewardDigits);
 			
 			StartCoroutine("DeactivatingNumbers");
 			
@@ -270,9 +270,9 @@ public class DailyRewardManager : MonoBehaviour {
 			{
 				numbers[i]._active = false;
 				
-				if(i < sArr.Length)
+				if(i < rewardDigits.Length)
 				{
-					numbers[i].ChangeNumber(int.Parse(sArr[i]));
+					numbers[i].ChangeNumber(int.Parse(rewardDigits[i]));
 				}else{
 					
 					numbers[i].ChangeNumber(0);
@@ -356,9 +356,7 @@ public class DailyRewardManager : MonoBehaviour {
 	float CalculateSlowTime()
 	{
 		// Slowdown starts at 60% of the spin: 3 s total gives 1.8 s.
-		float time = (_totalTurnTime / 100f) * 60f;
-		
-		return time;
+		return (_totalTurnTime / 100f) * 60f;
 	}
 	
 	void Reset()

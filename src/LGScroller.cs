@@ -256,27 +256,26 @@ public class LGScroller : MonoBehaviour
             return;
         }
 
-        Vector3 _posInt;
-        _posInt = new Vector3();
+        Vector3 pos;
         if( !_grindingManager._levels[ 0 ].isUnlocked && !_grindingManager._levels[ 1 ].isUnlocked )
         {
-            _posInt = _plane.transform.position;
-            _posInt.x = 7.5f;
-            _plane.transform.position = _posInt;
+            pos = _plane.transform.position;
+            pos.x = 7.5f;
+            _plane.transform.position = pos;
         }
 
         if( _grindingManager._levels[ 0 ].isUnlocked && !_grindingManager._levels[ 1 ].isUnlocked )
         {
-            _posInt = _plane.transform.position;
-            _posInt.x = .5f;
-            _plane.transform.position = _posInt;
+            pos = _plane.transform.position;
+            pos.x = .5f;
+            _plane.transform.position = pos;
         }
 
         if( _grindingManager._levels[ 1 ].isUnlocked )
         {
-            _posInt = _plane.transform.position;
-            _posInt.x = -7.5f;
-            _plane.transform.position = _posInt;
+            pos = _plane.transform.position;
+            pos.x = -7.5f;
+            _plane.transform.position = pos;
         }
     }
 

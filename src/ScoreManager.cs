@@ -200,8 +200,6 @@ public class ScoreManager : MonoBehaviour
     public static void AddParticle(GameObject obj)
     {
         Vector3 pos = _carMotor.gameObject.transform.position;
-        pos.x = pos.x;
-        pos.y = pos.y;
         Instantiate(_coinParticle, pos, obj.transform.rotation);
     }
 
@@ -305,14 +303,13 @@ public class ScoreManager : MonoBehaviour
 
         if(_coinManager != null && _coinManager._enabled)
         {
-            int tempCoins = _coins;
             bool adding = false;
             _coinMeter.ShowMeter();
 
             // The whole amount goes to the wallet at once. The loop below only counts the
             // displayed number down, waiting _addAmountSpeed × deltaTime per coin.
             if(_coinManager != null)
-                _coinManager.AddAmount(tempCoins);
+                _coinManager.AddAmount(_coins);
 
             adding = true;
             ParticleAlongPath.StartEffect();
