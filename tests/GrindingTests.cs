@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Job 5: level packs by grinding; job 6: CoinMeter and CoinGridingManager; job 13: the older MainMenu.
+// Level packs by grinding; CoinMeter and CoinGridingManager; the older MainMenu.
 public class GrindingTests : Game
 {
 	const string Select = "wait 11\ntap StartButton\nwait 1.5\n";
@@ -139,7 +139,7 @@ public class GrindingTests : Game
 		Assert.Equal(coins + 1, grinding._curCoins);
 	}
 
-	// Job 13: the older MainMenu in a scene of its own, as a scene file would hold it.
+	// The older MainMenu in a scene of its own, as a scene file would hold it.
 	MainMenu OldMenu()
 	{
 		MainMenu menu = null;

@@ -4,7 +4,7 @@ using CoreX;
 using UnityEngine;
 using Xunit;
 
-// Jobs 7, 8, 9, 10 and 12: the level, reached through the menu, played with commands.
+// Driving, the pause menu, scoring, the end menu and the widgets: the level, reached through the menu, played with commands.
 public class LevelTests : Game
 {
 	const string City = "wait 11\ntap StartButton\nwait 1.5\ntap SM_SelectCity(Clone)\nwait 1\n";

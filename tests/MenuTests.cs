@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Job 1: the splash. Job 3: the main menu's buttons. Job 2: the daily reward on entering the menu.
+// The splash, the main menu's buttons and the daily reward on entering the menu.
 public class MenuTests : Game
 {
 	// The day of year as the game reads it; ± 1 as numbers, not AddDays, so that on 1 January

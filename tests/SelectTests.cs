@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 4: the scene select (LGGridView, LGScroller, LGSlider, ScrollViewButton, NewMainMenu's scene
+// The scene select (LGGridView, LGScroller, LGSlider, ScrollViewButton, NewMainMenu's scene
 // buttons). The panel view shows x -7.5..7.5 of the 30 wide panel, 64 pixels a unit, at y 352.
 public class SelectTests : Game
 {

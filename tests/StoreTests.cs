@@ -2,8 +2,8 @@ using CoreX;
 using UnityEngine;
 using Xunit;
 
-// Job 11 (purchases) and the ad and leaderboard parts of jobs 3, 9 and 10: the store answers
-// unpaid, so every outcome here is raised by the test's own call on the stand-in.
+// Purchases, and the ads and the leaderboard of the menu, the level end and the end menu: the
+// store answers unpaid, so every outcome here is raised by the test's own call on the stand-in.
 public class StoreTests : Game
 {
 	static Sparrow Store { get { return Sparrow.GetInstance(); } }

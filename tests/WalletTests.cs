@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 6: the older wallet, CoinManager with its LoadSave on the menu's "CoinManager" object.
+// The older wallet, CoinManager with its LoadSave on the menu's "CoinManager" object.
 public class WalletTests : Game
 {
 	[Fact]
