@@ -60,7 +60,7 @@ public class MainMenu : MonoBehaviour {
 	Vector3 startScaleHighScoreButton;
 	Vector3 startScaleBeachLevelButton;
 	Vector3 startScaleCityLevelButton;
-	Vector3 startScalebutNowButton;
+	Vector3 startScaleBuyNowButton;
 	Vector3 startScaleRestoreButton;
 	Vector3 startScaleBackButton;
 
@@ -115,7 +115,7 @@ public class MainMenu : MonoBehaviour {
 			startScaleSoundButton = soundButton.transform.localScale;
 			startScaleMoreGamesButton = moreGamesButton.transform.localScale;
 			startScaleHighScoreButton = highScoreButton.transform.localScale;
-			startScalebutNowButton = buyNowButton.transform.localScale;
+			startScaleBuyNowButton = buyNowButton.transform.localScale;
 			startScaleBackButton = backButton.transform.localScale;
 			startScaleRestoreButton = restoreButton.transform.localScale;
 		}
